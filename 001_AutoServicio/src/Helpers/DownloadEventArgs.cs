@@ -1,0 +1,13 @@
+using System;
+
+namespace AutoServicio.Helpers
+{
+    public class DownloadEventArgs : EventArgs
+    {
+        public bool FileSaved;
+        public DownloadEventArgs(bool fileSaved)
+        {
+            FileSaved = fileSaved;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Specialized;
+using AutoServicio.Helpers;
+using AutoServicio.ViewModels;
+using Xamarin.Forms;
+
+namespace AutoServicio.Views
+{
+    public partial class CustomerPage : ContentPage
+    {
+        public CustomerPage()
+        {
+            InitializeComponent();
+
+            Plugin.DownloadManager.CrossDownloadManager.Current.CollectionChanged +=
+                  new NotifyCollectionChangedEventHandler((s, e) => { });
+        }
+
+        /// <summary>
+        /// Returning true stops the default back navigation; the prompt runs later on the main
+        /// thread because this override must return synchronously and cannot await the dialog.
+        /// </summary>
+        protected override bool OnBackButtonPressed()
+        {
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                var answer = await DisplayAlert(
+                    "Información",
+                    "¿Desea cerrar la sesión?",
+                    "Si",
+                    "No");
+                if (answer)
+                {
+                    // The in-memory token and the stored Settings token are both cleared, so the
+                    // session does not come back on the next start.
+                    var main = MainViewModel.GetInstance();
+                    main.Token.AccessToken = string.Empty;
+                    Settings.Token = string.Empty;
+                    App.Master = null;
+                    main.Login = new LoginViewModel();
+                    // The login page becomes a new navigation root, so back cannot return here.
+                    Application.Current.MainPage = new NavigationPage(new LoginPage());
+                }
+            });
+            return true;
+        }
+    }
+}
