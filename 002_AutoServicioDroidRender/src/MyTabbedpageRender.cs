@@ -1,4 +1,8 @@
 using Android.Support.Design.Widget;
+using AutoServicio.Droid.Render;
+using Xamarin.Forms;
+
+[assembly: ExportRenderer(typeof(TabbedPage), typeof(MyTabbedpageRender))]
 
 namespace AutoServicio.Droid.Render
 {

@@ -79,7 +79,7 @@ namespace AutoServicio.Services
             }
         }
 
-        public async Task<Response> Get<T>(string urlBase, string servicePrefix, string controller, string tokenType, string accessToken, int id)
+        public async Task<Response> Get<T>(string urlBase, string servicePrefix, string controller, string tokenType = null, string accessToken = null, int id = 0)
         {
             try
             {

@@ -20,7 +20,7 @@ namespace AutoServicio.ViewModels
         #region declare parameters
 
         ApiService apiService;
-        readonly FluentValidation.IValidator validator;
+        readonly FluentValidation.IValidator<PersonAccountViewModel> validator;
         string nickName;
         string expMonth;
         string expYear;

@@ -38,7 +38,7 @@ namespace AutoServicio.ViewModels
 
         bool isEnableButton;
 
-        readonly IValidator validator;
+        readonly IValidator<ForgotPasswordViewModel> validator;
         #endregion
         #region Properties
 

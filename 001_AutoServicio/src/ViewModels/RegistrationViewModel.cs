@@ -23,7 +23,7 @@ namespace AutoServicio.ViewModels
     {
         #region Attributes
         private ApiService apiService;
-        private readonly IValidator validator;
+        private readonly IValidator<RegisterViewModel> validator;
         private ConfigurationApp configurationApp;
         private string firstname;
         private string lastname;

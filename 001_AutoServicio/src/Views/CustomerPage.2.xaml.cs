@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AutoServicio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CustomerPage : ContentPage
     {
         /// <summary>
@@ -19,11 +18,6 @@ namespace AutoServicio.Views
         private Label lblPayLimit;
         private Label lblBillLastDate;
         private ProgressBar progress;
-
-        public CustomerPage()
-        {
-            InitializeComponent();
-        }
 
         /// <summary>
         /// Builds the whole tree in code; BindingContext comes from the "Main" member of the

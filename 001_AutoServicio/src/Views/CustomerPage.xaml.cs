@@ -2,19 +2,30 @@ using System;
 using System.Collections.Specialized;
 using AutoServicio.Helpers;
 using AutoServicio.ViewModels;
+using Rg.Plugins.Popup.Services;
+using AutoServicio.Models;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace AutoServicio.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CustomerPage : ContentPage
     {
+        #region Constructor   
+        /// <summary>
+        /// XAML is compiled at build time, so markup errors surface when building rather than when
+        /// the page opens.
+        /// </summary>
         public CustomerPage()
         {
+            // Named XAML elements stay null until this runs, so page setup belongs after it.
             InitializeComponent();
 
             Plugin.DownloadManager.CrossDownloadManager.Current.CollectionChanged +=
                   new NotifyCollectionChangedEventHandler((s, e) => { });
         }
+        #endregion
 
         /// <summary>
         /// Returning true stops the default back navigation; the prompt runs later on the main

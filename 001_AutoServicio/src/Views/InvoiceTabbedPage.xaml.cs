@@ -1,4 +1,3 @@
-using AutoServicio.App;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

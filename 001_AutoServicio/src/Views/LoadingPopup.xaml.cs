@@ -1,4 +1,3 @@
-using AutoServicio.App;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

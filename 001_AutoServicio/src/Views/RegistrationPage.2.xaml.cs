@@ -9,6 +9,22 @@ namespace AutoServicio.Views
 {
 	public partial class RegistrationPage : ContentPage
 	{
+        private Switch isCustomer;
+        private EmailValidationBehavior emailValidator;
+        private Label emailLabel;
+        private Image emailSuccessErrorImage;
+        private Entry txtFirstname;
+        private Entry txtLastname;
+        private Picker selectDocumentType;
+        private Entry txtDocumentNumber;
+        private Entry password;
+        private PasswordValidationBehavior passwordvalidate;
+        private Image passwordSuccessErrorImage;
+        private Entry confirmPassword;
+        private ConfirmPasswordBehavior confirmPasswordBehavior;
+        private Image passworConfirmdSuccessErrorImage;
+        private Button btnRegister;
+
         /// <summary>
         /// Builds the sign-up form in code; name and document fields share grid rows 4-7, toggled
         /// by visibility.

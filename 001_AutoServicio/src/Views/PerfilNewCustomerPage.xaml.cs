@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace AutoServicio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PerfilNewCustomerPage : ContentPage
+    {
+        public PerfilNewCustomerPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
