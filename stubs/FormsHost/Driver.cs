@@ -233,6 +233,10 @@ public class Driver : IDisposable
             Thread.Sleep(20);
             quiet = ui.IsIdle(openAlerts) ? quiet + 1 : 0;
         }
+        if (quiet < 5)
+        {
+            events.AppendLine("(the app is still busy after 30 s)");
+        }
     }
 
     static IEnumerable<Page> All(Page page) =>
@@ -411,8 +415,10 @@ public class Screen
                 {
                     var cell = list.TemplatedItems[i];
                     var index = i;
-                    Line($"{indent}- row {i + 1}");
-                    Read(((ViewCell)cell).View, fields, () => list.NotifyRowTapped(index, cell), depth + 1);
+                    var rowScreen = new Screen();
+                    rowScreen.Read(((ViewCell)cell).View, fields, () => list.NotifyRowTapped(index, cell), 0);
+                    Line($"{indent}- " + string.Join(" | ", rowScreen.Text.Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)));
+                    Taps.AddRange(rowScreen.Taps);
                 }
                 return;
             case ChartView chart:
@@ -431,7 +437,7 @@ public class Screen
         }
         foreach (var child in ((IElementController)element).LogicalChildren)
         {
-            Read(child, fields, row, element is Layout ? depth : depth);
+            Read(child, fields, row, depth);
         }
     }
 

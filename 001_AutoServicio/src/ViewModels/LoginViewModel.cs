@@ -243,6 +243,7 @@ namespace AutoServicio.ViewModels
                     return;
                 }
                 await PopupNavigation.PopAllAsync(true);
+                maininstance.BillingAccountsWithBill = maininstance.MenuTop.BillingAccount.ToList();
                 maininstance.Customer = new CustomerViewModel();
                 Application.Current.MainPage = new MasterPage();
             }

@@ -23,6 +23,7 @@ namespace AutoServicio.ViewModels
         #region Attributes
         private ApiService apiService;
         private BillingAccountModel billingAccountSelect;
+        private int billingAccountSelectedIndex;
         private ObservableCollection<PersonAccountViewModel> personAccount;
         private PersonAccountViewModel personAccountSelect;
         private string otherAmount;
@@ -45,9 +46,10 @@ namespace AutoServicio.ViewModels
 
         public int BillingAccountSelectedIndex
         {
-            get { return this.BillingAccount.IndexOf(this.billingAccountSelect); }
+            get { return this.billingAccountSelectedIndex; }
             set
             {
+                SetValue(ref this.billingAccountSelectedIndex, value);
                 if (value >= 0 && value < this.BillingAccount.Count)
                 {
                     this.BillingAccountSelect = this.BillingAccount[value];
@@ -90,7 +92,7 @@ namespace AutoServicio.ViewModels
             this.apiService = new ApiService();
             var menuTop = MainViewModel.GetInstance().MenuTop;
             this.BillingAccount = new ObservableCollection<BillingAccountModel>(menuTop.BillingAccount);
-            this.BillingAccountSelect = menuTop.BillingAccountSelect;
+            this.BillingAccountSelectedIndex = this.BillingAccount.IndexOf(menuTop.BillingAccountSelect);
             this.IsEnableButton = true;
             this.GetPersonAccountsAsync();
         }
