@@ -291,13 +291,11 @@ public class Driver : IDisposable
         }
         foreach (var item in top.ToolbarItems)
         {
-            var name = item.Text ?? item.Name;
-            result.Line($"({name})");
+            var name = Screen.Glyphs(item.Text);
+            var icon = (item.IconImageSource as FileImageSource)?.File;
+            result.Line($"({name}){(icon == null ? string.Empty : $" <{icon}>")}");
             result.Taps.Add(new Tap(name, ((IMenuItemController)item).Activate));
-            if (item.Name != null)
-            {
-                result.Taps.Add(new Tap(item.Name, ((IMenuItemController)item).Activate));
-            }
+            result.Taps.Add(new Tap(icon ?? name, ((IMenuItemController)item).Activate));
         }
         result.Read(top, FieldNames(top), null, 0);
         foreach (var popup in PopupNavigation.Instance.PopupStack)
@@ -476,6 +474,6 @@ public class Screen
     }
 
     /// <summary>Icon-font glyphs are shown by their code, such as {F2DC}.</summary>
-    static string Glyphs(string text) =>
+    public static string Glyphs(string text) =>
         text == null ? null : string.Concat(text.Select(c => c >= '\uE000' && c <= '\uF8FF' ? $"{{{(int)c:X4}}}" : c.ToString()));
 }
