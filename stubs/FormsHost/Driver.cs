@@ -26,6 +26,7 @@ public class Driver : IDisposable
     /// <summary>Sets Xamarin.Forms up as a platform does, creates the app and shows its first page.</summary>
     public string Start()
     {
+        ui.NewContext();
         ui.Send(_ =>
         {
             if (!initialized)
@@ -135,6 +136,10 @@ public class Driver : IDisposable
                 listener.OnTabUnselected(left);
                 listener.OnTabSelected(tabList[tabbed.Children.IndexOf(chosen)]);
                 break;
+            case "refresh":
+                var pulled = screen.Lists.FirstOrDefault(l => l.IsPullToRefreshEnabled) ?? throw new InvalidOperationException("nothing on this page refreshes");
+                ((IListViewController)pulled).SendRefreshing();
+                break;
             case "menu":
                 var master = Chain(Application.Current.MainPage).OfType<MasterDetailPage>().FirstOrDefault() ?? throw new InvalidOperationException("this page has no menu");
                 master.IsPresented = true;
@@ -154,7 +159,7 @@ public class Driver : IDisposable
                 }
                 break;
             default:
-                throw new InvalidOperationException($"unknown command '{verb}': screen, type, tap, pick, toggle, tab, menu, back, answer");
+                throw new InvalidOperationException($"unknown command '{verb}': screen, type, tap, pick, toggle, tab, refresh, menu, back, answer");
         }
     }
 
@@ -305,6 +310,7 @@ public class Driver : IDisposable
             result.Entries.Clear();
             result.Pickers.Clear();
             result.Switches.Clear();
+            result.Lists.Clear();
             result.Read(popup, FieldNames(popup), null, 0);
         }
         foreach (var alert in alerts)
@@ -362,6 +368,8 @@ public class Screen
 
     public List<Field> Switches { get; } = new();
 
+    public List<ListView> Lists { get; } = new();
+
     public void Line(string line) => text.AppendLine(line);
 
     public void Read(Element element, Dictionary<Element, string> fields, Action row, int depth)
@@ -409,6 +417,7 @@ public class Screen
                 Line($"{indent}[switch {switchNames.FirstOrDefault()}: {(toggle.IsToggled ? "on" : "off")}]");
                 return;
             case ListView list:
+                Lists.Add(list);
                 for (var i = 0; i < list.TemplatedItems.Count; i++)
                 {
                     var cell = list.TemplatedItems[i];

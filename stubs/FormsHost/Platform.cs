@@ -11,29 +11,37 @@ using Xamarin.Forms.Internals;
 namespace FormsHost;
 
 /// <summary>The one UI thread: runs posted work in order and knows when the app is idle.</summary>
-public class UiThread : SynchronizationContext
+public class UiThread
 {
     readonly BlockingCollection<(SendOrPostCallback Callback, object State)> queue = new();
     readonly Thread thread;
-    int outstanding;
     volatile bool executing;
 
     public UiThread()
     {
+        Context = new UiContext(this);
         thread = new Thread(Loop) { IsBackground = true, Name = "UI" };
         thread.Start();
     }
 
     public static UiThread Current { get; } = new UiThread();
 
+    /// <summary>The context of the app now running; an app started earlier keeps its own.</summary>
+    public UiContext Context { get; private set; }
+
     /// <summary>Failures of the app's work, as a phone would crash with them.</summary>
     public ConcurrentQueue<Exception> Errors { get; } = new();
 
     public bool IsUiThread => Thread.CurrentThread == thread;
 
-    public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
+    /// <summary>Runs after each piece of work, as the platform lays out and shows what changed.</summary>
+    public Action AfterWork { get; set; }
 
-    public override void Send(SendOrPostCallback d, object state)
+    public UiContext NewContext() => Context = new UiContext(this);
+
+    public void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
+
+    public void Send(SendOrPostCallback d, object state)
     {
         if (IsUiThread)
         {
@@ -64,24 +72,15 @@ public class UiThread : SynchronizationContext
         }
     }
 
-    public override SynchronizationContext CreateCopy() => this;
-
-    public override void OperationStarted() => Interlocked.Increment(ref outstanding);
-
-    public override void OperationCompleted() => Interlocked.Decrement(ref outstanding);
-
     /// <summary>Nothing queued or running, and every async handler still going waits on an alert.</summary>
-    public bool IsIdle(int openAlerts) => queue.Count == 0 && !executing && Volatile.Read(ref outstanding) <= openAlerts;
-
-    /// <summary>Runs after each piece of work, as the platform lays out and shows what changed.</summary>
-    public Action AfterWork { get; set; }
+    public bool IsIdle(int openAlerts) => queue.Count == 0 && !executing && Context.Outstanding <= openAlerts;
 
     void Loop()
     {
-        SetSynchronizationContext(this);
         foreach (var (callback, state) in queue.GetConsumingEnumerable())
         {
             executing = true;
+            SynchronizationContext.SetSynchronizationContext(Context);
             try
             {
                 callback(state);
@@ -97,6 +96,30 @@ public class UiThread : SynchronizationContext
             }
         }
     }
+}
+
+/// <summary>The SynchronizationContext of the UI thread, counting the async handlers still going.</summary>
+public class UiContext : SynchronizationContext
+{
+    readonly UiThread ui;
+    int outstanding;
+
+    public UiContext(UiThread ui)
+    {
+        this.ui = ui;
+    }
+
+    public int Outstanding => Volatile.Read(ref outstanding);
+
+    public override void Post(SendOrPostCallback d, object state) => ui.Post(d, state);
+
+    public override void Send(SendOrPostCallback d, object state) => ui.Send(d, state);
+
+    public override SynchronizationContext CreateCopy() => this;
+
+    public override void OperationStarted() => Interlocked.Increment(ref outstanding);
+
+    public override void OperationCompleted() => Interlocked.Decrement(ref outstanding);
 }
 
 public class PlatformServices : IPlatformServices

@@ -2,7 +2,7 @@ using System.Linq;
 using AutoServicio.Models;
 using AutoServicio.Models.Account;
 using AutoServicio.Models.Validation;
-using Xunit;
+
 
 namespace AutoServicio.Tests
 {

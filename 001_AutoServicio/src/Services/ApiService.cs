@@ -199,9 +199,9 @@ namespace AutoServicio.Services
                     erroResponse.IsSuccess = false;
                     return erroResponse;
                 }
-                // These two endpoints are matched on servicePrefix and return a string payload;
+                // These three endpoints are matched on servicePrefix and return a string payload;
                 // the whole envelope is placed in Result, not just its Data.
-                if ("api/account/forgot-password".Equals(servicePrefix) || "api/account/change-password".Equals(servicePrefix))
+                if ("api/account/forgot-password".Equals(servicePrefix) || "api/account/change-password".Equals(servicePrefix) || "api/account/resend-password".Equals(servicePrefix))
                 {
                     var dataString = JsonConvert.DeserializeObject<ResultViewmodel<string>>(result);
                     return new Response
