@@ -1,39 +1,10 @@
-using Xamarin.Forms;
-
 namespace AutoServicio.Helpers
 {
     /// <summary>
-    /// Sets IsValid to "True", "False" or empty when the e-mail entry loses focus, as
-    /// ConfirmPasswordBehavior does for the confirmation.
+    /// Checks the e-mail entry with RegexUtilities when it loses focus.
     /// </summary>
-    public class EmailValidationBehavior : Behavior<Entry>
+    public class EmailValidationBehavior : EntryValidationBehavior
     {
-        private static readonly BindablePropertyKey IsValidPropertyKey = BindableProperty.CreateReadOnly("IsValid", typeof(string), typeof(EmailValidationBehavior), string.Empty);
-
-        public static readonly BindableProperty IsValidProperty = IsValidPropertyKey.BindableProperty;
-
-        public string IsValid
-        {
-            get { return (string)GetValue(IsValidProperty); }
-            private set { SetValue(IsValidPropertyKey, value); }
-        }
-
-        protected override void OnAttachedTo(Entry bindable)
-        {
-            bindable.Unfocused += Entry_Unfocused;
-            base.OnAttachedTo(bindable);
-        }
-
-        protected override void OnDetachingFrom(Entry bindable)
-        {
-            bindable.Unfocused -= Entry_Unfocused;
-            base.OnDetachingFrom(bindable);
-        }
-
-        private void Entry_Unfocused(object sender, FocusEventArgs e)
-        {
-            string text = ((Entry)sender).Text;
-            IsValid = string.IsNullOrEmpty(text) ? string.Empty : RegexUtilities.IsValidEmail(text).ToString();
-        }
+        protected override bool Validate(string text) => RegexUtilities.IsValidEmail(text);
     }
 }
