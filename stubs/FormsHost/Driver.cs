@@ -86,6 +86,10 @@ public class Driver : IDisposable
     void Run(string verb, string argument)
     {
         screen = Read();
+        if (alerts.Count > 0 && verb != "answer" && verb != "screen")
+        {
+            throw new InvalidOperationException("an alert is open: answer it first");
+        }
         switch (verb)
         {
             case "screen":

@@ -21,6 +21,7 @@ namespace AutoServicio.Tests
 
             app.Do("answer Aceptar", "menu", "tap Cerrar sesión");
             Assert.Contains("El nombre de usuario y/o contraseña es incorrecta.", app.SignIn());
+            app.Do("answer Aceptar");
             Assert.StartsWith("=== CustomerPage", app.SignIn("cliente@example.com", "Nueva12345"));
         }
 
