@@ -1,3 +1,6 @@
+using System;
+using System.Globalization;
+
 namespace AutoServicio.Tests
 {
     [Collection("App")]
@@ -9,7 +12,10 @@ namespace AutoServicio.Tests
             using var app = new AppSession();
             var home = app.SignIn();
 
-            Assert.Contains("28 diciembre", home);
+            // Account 5001 pays by day 28 of the current month; the balance page counts to the same day.
+            var today = DateTime.Today;
+            var daysLeft = $"{Math.Max(0, 28 - today.Day)} días restantes";
+            Assert.Contains($"28 {today.ToString("MMMM yyyy", CultureInfo.CreateSpecificCulture("es-es"))}\n{daysLeft}", home);
             Assert.Contains("01 diciembre 2026", home);
             Assert.Contains("2\nTelevisión", home);
             Assert.Contains("ID: 7001", home);
@@ -18,6 +24,7 @@ namespace AutoServicio.Tests
             var download = app.Do("tap {F1DA}");
             Assert.Contains("open http://portal.example/api/billingaccount-download-pdfMobile?FileRecordId=9003&FileName=122026", download);
             Assert.Contains("200 application/pdf", download);
+            Assert.Contains(daysLeft, app.Do("menu", "tap Balance actual"));
         }
 
         [Fact]

@@ -636,14 +636,14 @@ namespace AutoServicio.ViewModels
 
             if (BillingAccounts.Bills.FirstOrDefault() != null)
             {
-                DateTime billDate = BillingAccounts.Bills.FirstOrDefault().BillDate;
                 var payLimitDay = BillingAccounts.PayLimitDay.Value;
 
                 var dtnow = DateTime.Today;
 
-                // This counts whole days from today to the bill date. A bill date in the past
-                // gives a negative number, which is shown as "0".
-                getDays = (float)(billDate.Date - dtnow.Date).TotalDays;
+                // This counts whole days from today to the pay-limit day of the current month, the
+                // day PayLimitDate shows. A day already past gives a negative number, shown as "0".
+                var payLimit = new DateTime(dtnow.Year, dtnow.Month, Math.Min(payLimitDay, DateTime.DaysInMonth(dtnow.Year, dtnow.Month)));
+                getDays = (float)(payLimit - dtnow).TotalDays;
 
             }
             else
