@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace AutoServicio.Models
@@ -38,6 +39,15 @@ namespace AutoServicio.Models
             {
                 return $"{this.BillingAccountId} - {this.BillingAccountDesc}";
             }
+        }
+
+        /// <summary>
+        /// The pay-limit day in the month of today, or that month's last day when the month is
+        /// shorter. Example: day 31 on 10 February 2027 gives 28 February 2027.
+        /// </summary>
+        public static DateTime PayLimitDate(int payLimitDay, DateTime today)
+        {
+            return new DateTime(today.Year, today.Month, Math.Min(payLimitDay, DateTime.DaysInMonth(today.Year, today.Month)));
         }
 
 

@@ -3,6 +3,7 @@ namespace AutoServicio.ViewModels
     using System;
     using System.Globalization;
     using System.Windows.Input;
+    using AutoServicio.Models;
     using AutoServicio.Views;
     using GalaSoft.MvvmLight.Command;
     using Microcharts;
@@ -44,7 +45,7 @@ namespace AutoServicio.ViewModels
 
             // The pay limit is the account's pay-limit day of the current month.
             var daysInMonth = DateTime.DaysInMonth(today.Year, today.Month);
-            var payLimit = new DateTime(today.Year, today.Month, Math.Min(account.PayLimitDay ?? today.Day, daysInMonth));
+            var payLimit = BillingAccountModel.PayLimitDate(account.PayLimitDay ?? today.Day, today);
             var days = Math.Max(0, (payLimit - today).Days);
             this.DatePayLimit = payLimit.ToString("dd MMMM yyyy", spanish);
             this.PayLimitDays = days.ToString();

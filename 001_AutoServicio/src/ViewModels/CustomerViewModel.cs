@@ -642,8 +642,7 @@ namespace AutoServicio.ViewModels
 
                 // This counts whole days from today to the pay-limit day of the current month, the
                 // day PayLimitDate shows. A day already past gives a negative number, shown as "0".
-                var payLimit = new DateTime(dtnow.Year, dtnow.Month, Math.Min(payLimitDay, DateTime.DaysInMonth(dtnow.Year, dtnow.Month)));
-                getDays = (float)(payLimit - dtnow).TotalDays;
+                getDays = (float)(BillingAccountModel.PayLimitDate(payLimitDay, dtnow) - dtnow).TotalDays;
 
             }
             else
