@@ -38,6 +38,7 @@ namespace AutoServicio.Tests
 
             Assert.StartsWith("=== CustomerPage", other);
             Assert.Contains("US$ 1,200.50", other);
+            Assert.Contains($"15 {DateTime.Today.ToString("MMMM yyyy", CultureInfo.CreateSpecificCulture("es-es"))}\n{Math.Max(0, 15 - DateTime.Today.Day)} días restantes", other);
             Assert.Contains("No existe, archivo", app.Do("tap {F1DA}"));
         }
 

@@ -628,9 +628,10 @@ namespace AutoServicio.ViewModels
 
         private void SetPayLimitDaysValues()
         {
-            // This always uses the first account that has bills, not the account selected in the
-            // menu, and it assumes that list is not empty.
-            var BillingAccounts = MainViewModel.GetInstance().BillingAccountsWithBill.FirstOrDefault();
+            // The account selected in the top menu, as in BillingAccountWithBills; otherwise the
+            // first account that has bills. This assumes one of them is there.
+            var MyViewModel = MainViewModel.GetInstance();
+            var BillingAccounts = MyViewModel.MenuTop.BillingAccountSelect ?? MyViewModel.BillingAccountsWithBill.FirstOrDefault();
 
             float getDays;
 
