@@ -21,6 +21,9 @@ namespace AutoServicio.Droid.Render
         {
             if (tab == null) return;
 
+            // This replaces the base renderer's listener, so it shows the tab's page itself.
+            Element.CurrentPage = Element.Children[tab.Position];
+
             // Matching is on the exact displayed tab title, so renaming or translating a tab in
             // the page silently leaves its icon unchanged.
             switch (tab.Text)

@@ -1,7 +1,8 @@
 // Stand-in for the Android platform types that 002's renderer uses (Mono.Android, the design
 // support library and Xamarin.Forms' Android platform; none runs or is served here): a plain
-// context, a tab layout whose tabs keep their text and icon id, and the base tabbed page renderer.
-// The host (stubs/FormsHost) creates them as Android would and calls the listener on tab changes.
+// context, a tab layout whose tabs keep their text, position and icon id, and the base tabbed page
+// renderer, which shows the selected tab's page. The host (stubs/FormsHost) creates them as Android
+// would and calls the listener on tab changes.
 namespace Android.Content
 {
     public class Context
@@ -25,6 +26,8 @@ namespace Android.Support.Design.Widget
         public class Tab
         {
             public string Text { get; set; }
+
+            public int Position { get; set; }
 
             public int Icon { get; private set; }
 
@@ -51,8 +54,11 @@ namespace Xamarin.Forms.Platform.Android.AppCompat
 
         public Context Context { get; }
 
+        public TabbedPage Element { get; set; }
+
         void TabLayout.IOnTabSelectedListener.OnTabSelected(TabLayout.Tab tab)
         {
+            Element.CurrentPage = Element.Children[tab.Position];
         }
 
         void TabLayout.IOnTabSelectedListener.OnTabUnselected(TabLayout.Tab tab)

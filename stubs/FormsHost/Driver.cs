@@ -136,7 +136,6 @@ public class Driver : IDisposable
                 var chosen = tabbed.Children.FirstOrDefault(c => Same(c.Title, argument)) ?? throw new InvalidOperationException($"no tab '{argument}'");
                 var (listener, tabList) = tabs[tabbed];
                 var left = tabList[tabbed.Children.IndexOf(tabbed.CurrentPage)];
-                tabbed.CurrentPage = chosen;
                 listener.OnTabUnselected(left);
                 listener.OnTabSelected(tabList[tabbed.Children.IndexOf(chosen)]);
                 break;
@@ -200,7 +199,8 @@ public class Driver : IDisposable
     {
         var renderer = Registrar.Registered.GetHandlerType(typeof(TabbedPage));
         var listener = (TabLayout.IOnTabSelectedListener)Activator.CreateInstance(renderer, new Android.Content.Context());
-        tabs[tabbed] = (listener, tabbed.Children.Select(c => new TabLayout.Tab { Text = c.Title }).ToList());
+        ((Xamarin.Forms.Platform.Android.AppCompat.TabbedPageRenderer)listener).Element = tabbed;
+        tabs[tabbed] = (listener, tabbed.Children.Select((c, i) => new TabLayout.Tab { Text = c.Title, Position = i }).ToList());
     }
 
     string TabIcon(TabbedPage tabbed, int index)

@@ -290,6 +290,11 @@ public class Program
             {
                 return Done("no pudo realizarse: la tarjeta no está validada.", false);
             }
+            // The card is charged the sale's total, which must be the price of the units bought.
+            if (body.Total != item.SITotalWTax * body.Quantity)
+            {
+                return Done("no pudo realizarse: el total no corresponde a la cantidad.", false);
+            }
             var volume = item.VolumeGb * body.Quantity;
             var now = DateTime.Now;
             subscription.ChargeInPending.Add(new DataUse
@@ -499,6 +504,6 @@ public record ChangeEmailPhone(int BillingAccountId, int PersonId, string EmailD
 
 public record Payment(decimal Amount, int BillingAccountId, int CustomerId, int PersonAccountId);
 
-public record RechargeSale(int SalesItemId, int SubscriptionId, int PersonAccountId, int Quantity);
+public record RechargeSale(int SalesItemId, int SubscriptionId, int PersonAccountId, int Quantity, decimal Total);
 
 public record CardBody(int PersonAccountId, int PersonId, string NickName, short BankId, string PlainTextAccountNumber, string SecurityCode, byte ExpMonth, short ExpYear, int ValCode, int AppNumber);

@@ -15,10 +15,10 @@ namespace AutoServicio.Tests
         readonly WebApplication portal;
         readonly string settings = Path.Combine(Path.GetTempPath(), $"autoservicio-{Guid.NewGuid():N}.json");
 
-        public AppSession()
+        public AppSession(params string[] portalArgs)
         {
             Environment.SetEnvironmentVariable("AUTOSERVICIO_SETTINGS", settings);
-            portal = PortalApi.Program.Create(Array.Empty<string>());
+            portal = PortalApi.Program.Create(portalArgs);
             portal.StartAsync().GetAwaiter().GetResult();
             Driver = new Driver();
             Screen = Driver.Start();

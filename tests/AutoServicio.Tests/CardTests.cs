@@ -44,13 +44,30 @@ namespace AutoServicio.Tests
             Assert.Contains("- MasterCard | Validada | {F5E0} | **** **** **** 0004", validated);
 
             Assert.Contains("Su tarjeta ha sido cancelada.", app.Do("tap Visa personal", "tap Cancelar", "answer Confirmar"));
-            Assert.Contains("- Visa | Cancelada | {F159} | **** **** **** 1111", app.Do("answer Aceptar", "back", "refresh"));
+            Assert.Contains("- Visa | Cancelada | {F159} | **** **** **** 1111", app.Do("answer Aceptar"));
 
             Assert.Contains("- Visa | Creada | {F417} | **** **** **** 2222", app.Do("tap Vieja", "tap Reiniciar", "answer Confirmar", "answer Aceptar"));
 
             var update = app.Do("tap Nueva", "type Nombre de la tarjeta Visa nueva", "type Código de serguridad 12", "tap SaveIcon.png", "answer Confirmar");
             Assert.Contains("El código de seguridad debe contener 3 dígitos.", update);
             Assert.Contains("- Visa | Pendiente | {F028} | **** **** **** 0002 | Alias | Visa nueva", app.Do("answer Aceptar", "type Código de serguridad 321", "tap SaveIcon.png", "answer Confirmar", "answer Aceptar"));
+        }
+
+        [Fact]
+        public void ACardRequestThatFailsIsShownAndFreesTheScreen()
+        {
+            using var app = new AppSession();
+            app.SignIn();
+            app.Do("menu", "tap Tarjetas registradas", "tap Nueva");
+            app.StopPortal();
+
+            foreach (var button in new[] { "Enviar código", "Cancelar" })
+            {
+                var failed = app.Do($"tap {button}", "answer Confirmar");
+                Assert.Contains("Connection refused", failed);
+                Assert.DoesNotContain("LoadingPopup", failed);
+                Assert.StartsWith("=== CreditCardUpdatePage", app.Do("answer Aceptar"));
+            }
         }
     }
 }

@@ -40,6 +40,7 @@ namespace AutoServicio.Tests
             Assert.Contains("US$ 1,200.50", other);
             Assert.Contains($"15 {DateTime.Today.ToString("MMMM yyyy", CultureInfo.CreateSpecificCulture("es-es"))}\n{Math.Max(0, 15 - DateTime.Today.Day)} días restantes", other);
             Assert.Contains("No existe, archivo", app.Do("tap {F1DA}"));
+            Assert.StartsWith("=== CustomerPage", app.Do("answer Aceptar", "tap PAGAR", "menu", "pick PickerListBillingAccount 5001", "back"));
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace AutoServicio.Tests
             Assert.Contains("Debe de seleccionar una tarjeta de crédito.", app.Do("toggle Balance Total", "tap PAGAR"));
             Assert.Contains("[Monto: 2,500.00]", app.Screen);
             Assert.Contains("[Monto: 800.00]", app.Do("answer Aceptar", "toggle Atraso Total"));
+            Assert.Contains("[Monto: 1,200.50]", app.Do("toggle Balance Total", "pick Cuenta de facturacion 5002"));
             Assert.Contains("Debe de introducir un monto mayor a cero.", app.Do("pick Seleccionar Tarjetas 1111", "toggle Otro Monto", "tap PAGAR"));
             Assert.Contains("[Monto: ]", app.Screen);
 

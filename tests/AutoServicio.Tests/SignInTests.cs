@@ -14,6 +14,15 @@ namespace AutoServicio.Tests
             Assert.Contains("Juan Perez", screen);
             Assert.Contains("ID: 1001", screen);
             Assert.Contains("RD$ 2,500.00", screen);
+            Assert.True(ViewModels.MainViewModel.GetInstance().Token.Expires > System.DateTime.Now);
+        }
+
+        [Fact]
+        public void SignInHoldsWhateverKeyThePortalSignsWith()
+        {
+            using var app = new AppSession("--Jwt:Key=otra-clave-del-portal");
+
+            Assert.StartsWith("=== CustomerPage \"Inicio\" ===", app.SignIn());
         }
 
         [Fact]

@@ -193,9 +193,9 @@ namespace AutoServicio.Services
                 if (!response.IsSuccessStatusCode)
                 {
                     // Error bodies are deserialized straight into Response, so the server's
-                    // Message and Errors are passed back to callers; a non-JSON body throws here
-                    // and lands in the catch.
-                    var erroResponse = JsonConvert.DeserializeObject<Response>(result);
+                    // Message and Errors are passed back to callers; an empty body gives the status
+                    // code as the Message, and a non-JSON body throws here and lands in the catch.
+                    var erroResponse = JsonConvert.DeserializeObject<Response>(result) ?? new Response { Message = response.StatusCode.ToString() };
                     erroResponse.IsSuccess = false;
                     return erroResponse;
                 }

@@ -240,6 +240,11 @@ namespace AutoServicio.ViewModels
                         return;
                     }
                 }
+                else
+                {
+                    await PopupNavigation.Instance.PopAsync(true);
+                    await Application.Current.MainPage.DisplayAlert("Información", response.Message, "Aceptar");
+                }
 
             }
         }
@@ -298,9 +303,10 @@ namespace AutoServicio.ViewModels
                     return;
                 }
 
-                // This is reached only when the request fails. The loading popup is removed and no
-                // message is shown.
+                // This is reached only when the request fails. The loading popup is removed and the
+                // failure is shown.
                 await PopupNavigation.Instance.PopAsync(true);
+                await Application.Current.MainPage.DisplayAlert("Información", response.Message, "Aceptar");
             }
         }
 
@@ -337,14 +343,14 @@ namespace AutoServicio.ViewModels
 
                 if (response.IsSuccess)
                 {
-                    // After a successful cancellation the user stays on this screen. When the
-                    // backend reports Success false, the message is shown and the card list is
-                    // rebuilt.
-                    if (answer.Success == true)
+                    // When the backend reports Success false, the user stays on this screen with
+                    // its message. After a successful cancellation the message is shown and the
+                    // card list is rebuilt.
+                    if (answer.Success == false)
                     {
                         await PopupNavigation.Instance.PopAsync(true);
                         await Application.Current.MainPage.DisplayAlert("Información", answer.Message, "Aceptar");
-                        //Message Success
+                        //Message Error
                         return;
                     }
                     else
@@ -356,6 +362,11 @@ namespace AutoServicio.ViewModels
                         App.Master.Detail = new NavigationPage(new Views.CreditCardListPage());
                         return;
                     }
+                }
+                else
+                {
+                    await PopupNavigation.Instance.PopAsync(true);
+                    await Application.Current.MainPage.DisplayAlert("Información", response.Message, "Aceptar");
                 }
             }
             
@@ -425,9 +436,10 @@ namespace AutoServicio.ViewModels
             }
             else
             {
-                // A failed validation request only removes the loading popup, and the entered
-                // codes are kept.
+                // A failed validation request removes the loading popup and shows the failure, and
+                // the entered codes are kept.
                 await PopupNavigation.Instance.PopAsync(true);
+                await Application.Current.MainPage.DisplayAlert("Información", response.Message, "Aceptar");
             }
 
         }

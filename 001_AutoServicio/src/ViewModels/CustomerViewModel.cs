@@ -268,6 +268,7 @@ namespace AutoServicio.ViewModels
 
             dictionaryFilename.Add("filename", filename + ".pdf");
 
+            isDownloading = true;
             await Task.Run(() =>
             {
                 downloadManager = CrossDownloadManager.Current;
@@ -277,15 +278,16 @@ namespace AutoServicio.ViewModels
                 downloadManager.Start(downloadFile, fullOutput: true);
 
                 // This polls the status until it leaves the in-progress states. The isDownloading
-                // field starts as true, so the loop runs at least once per instance.
+                // field is set to true first, so the loop runs at least once per download.
                 while (isDownloading)
                 {
                     isDownloading = IsDownloading(downloadFile);
                 };
+                isDownloading = downloadFile?.Status != DownloadFileStatus.COMPLETED;
                 return;
             });
 
-            // The flag is only still true here if the status never left an in-progress state.
+            // After the loop the flag is true again unless the file completed.
             if (isDownloading)
             {
                 await Application.Current.MainPage.DisplayAlert("Estatus de la descarga", "Archivo no se pudo descargar", "OK");
@@ -389,20 +391,20 @@ namespace AutoServicio.ViewModels
                     return;
                 }
 
-                // Bills are copied from the first returned account only when the selected account
+                // Bills are copied from the first returned account only when the account in use
                 // has none, so bills that are already loaded are kept.
-                if (MyViewModel.MenuTop.BillingAccountSelect.Bills.Count == 0)
+                if (billing.Bills.Count == 0)
                 {
                     //Cargar primer cuenta
-                    MyViewModel.MenuTop.BillingAccountSelect.Bills = billingAccountList.FirstOrDefault().Bills;
+                    billing.Bills = billingAccountList.FirstOrDefault().Bills;
                 }
 
                 // The currency symbol comes from the first returned account, while the amount
-                // comes from the selected account. The balance uses "N2", so 1234.5 shows as
+                // comes from the account in use. The balance uses "N2", so 1234.5 shows as
                 // "1,234.50" under an English culture.
                 var symbol = billingAccountList.FirstOrDefault().SymbolicRepresentation.TrimEnd();
 
-                Balance = $"{symbol} {MyViewModel.MenuTop.BillingAccountSelect.Balance.ToString("N2")}";
+                Balance = $"{symbol} {billing.Balance.ToString("N2")}";
 
                 // This is the pay-limit day number followed by the current month and year written
                 // in Spanish, independent of the device culture.
@@ -420,7 +422,7 @@ namespace AutoServicio.ViewModels
                 }
 
                 TextInfo myTI = new CultureInfo("en-US", false).TextInfo;
-                CustomerName = myTI.ToTitleCase(token.CustomerName.ToLower());
+                CustomerName = myTI.ToTitleCase(token.CustomerName?.ToLower() ?? string.Empty);
 
                 // This falls back to 0 when there is no bill or the bill has no FileRecordId.
                 fileRecordId = billingAccountList.FirstOrDefault().Bills.FirstOrDefault() != null ? billingAccountList.FirstOrDefault().Bills.FirstOrDefault().FileRecordId ?? 0 : 0;
@@ -629,13 +631,13 @@ namespace AutoServicio.ViewModels
         private void SetPayLimitDaysValues()
         {
             // The account selected in the top menu, as in BillingAccountWithBills; otherwise the
-            // first account that has bills. This assumes one of them is there.
+            // first account that has bills. With neither, no days are left.
             var MyViewModel = MainViewModel.GetInstance();
             var BillingAccounts = MyViewModel.MenuTop.BillingAccountSelect ?? MyViewModel.BillingAccountsWithBill.FirstOrDefault();
 
             float getDays;
 
-            if (BillingAccounts.Bills.FirstOrDefault() != null)
+            if (BillingAccounts?.Bills.FirstOrDefault() != null)
             {
                 var payLimitDay = BillingAccounts.PayLimitDay.Value;
 

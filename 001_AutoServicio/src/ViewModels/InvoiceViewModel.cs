@@ -130,6 +130,7 @@ namespace AutoServicio.ViewModels
             // ".pdf" appended.
             dictionaryFilename.Add("filename", $"{filename}.pdf");
 
+            isDownloading = true;
             await Task.Run(() =>
              {
                  IDownloadManager downloadManager = Plugin.DownloadManager.CrossDownloadManager.Current;
@@ -141,10 +142,11 @@ namespace AutoServicio.ViewModels
                  // reports a finished, canceled or failed state.
                  while (isDownloading)
                     isDownloading = IsDownloading(file);
+                 isDownloading = file?.Status != DownloadFileStatus.COMPLETED;
              });
 
-            // isDownloading starts true and is only cleared by the loop, so after the loop it is
-            // false whenever the status left the active states.
+            // isDownloading is set true before each download, and after the loop it stays true
+            // unless the file completed.
             if (!isDownloading)
                 Device.OpenUri(new Uri(url));
             else

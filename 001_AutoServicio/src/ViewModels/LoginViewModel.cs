@@ -167,7 +167,9 @@ namespace AutoServicio.ViewModels
             string serializer= string.Empty;
             try
             {
-                 serializer = JsonWebToken.Decode(token.AccessToken, "<jwt-secret>", true);
+                 // The app only reads the claims; the portal checks the signature on every call,
+                 // so its signing key is not kept here.
+                 serializer = JsonWebToken.Decode(token.AccessToken, string.Empty, false);
             }
             catch (SignatureVerificationException)
             {
@@ -186,7 +188,7 @@ namespace AutoServicio.ViewModels
             maininstance.Token.Phone = tokenAccess.Phone;
             maininstance.Token.ExpireSecond = tokenAccess.ExpireSecond;
             long Seconds = (long)TimeSpan.FromSeconds(maininstance.Token.ExpireSecond).Ticks;
-            maininstance.Token.Expires = DateTime.FromFileTime(Seconds);
+            maininstance.Token.Expires = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(Seconds).ToLocalTime();
             #endregion
             #region ConfirmedEmail
             if (!maininstance.Token.EmailConfirmed)

@@ -384,12 +384,10 @@ namespace AutoServicio.ViewModels
             var Token = instance.Token;
             var configuration = instance.Configuration;
 
-            // Strips "(", ")" and "-" so the text formatted by LoadPerfilInfo comes back to bare
-            // digits; "(809) 555-1234" becomes "8095551234" once the inner space is removed. Trim
-            // only drops outer blanks, so an inner space in a typed number makes the length check
-            // fail. Phone must be non-null here, because this line runs before the empty check
-            // below.
-            var phone = Phone.Replace("(", "").Replace(")", "").Replace("-", "").Trim();
+            // Strips "(", ")", "-" and spaces so the text formatted by LoadPerfilInfo comes back to
+            // bare digits; "(809) 555-1234" becomes "8095551234". Phone must be non-null here,
+            // because this line runs before the empty check below.
+            var phone = Phone.Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", "").Trim();
 
 
             // The phone type is checked first so the user is told to pick one even when the number
@@ -537,7 +535,7 @@ namespace AutoServicio.ViewModels
             var Token = instance.Token;
             var configuration = instance.Configuration;
 
-            var phone = Phone.Replace("(", "").Replace(")", "").Replace("-", "").Trim();
+            var phone = Phone.Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", "").Trim();
 
             var phoneparameter = new ChangeEmailPhone
             {

@@ -135,8 +135,8 @@ namespace AutoServicio.ViewModels
                 {
                     SetValue(ref suscriptionsSelectedIndex, value);
                     // Only the backing field is set here, so no change notification is raised for
-                    // SubscriptionNumberSelect when the index changes.
-                    subscriptionNumberSelect = suscriptions[suscriptionsSelectedIndex];
+                    // SubscriptionNumberSelect when the index changes; -1 or no list selects none.
+                    subscriptionNumberSelect = suscriptions?.ElementAtOrDefault(suscriptionsSelectedIndex);
                 }
             }
         }
@@ -278,8 +278,8 @@ namespace AutoServicio.ViewModels
             // on every exit path it handles.
             this.IsEnableButton = true;
 
-            // Quantity starts as "1" and is used in the Total sent to the server, while the
-            // quantity picker writes SelectQuantity.
+            // Quantity starts as "1", while the quantity picker writes SelectQuantity, which the
+            // Quantity and Total sent to the server are taken from.
             Quantity = "1";
             QuantityList = new ObservableCollection<string>();
             for (int i = 1; i <= 5; i++)
@@ -369,8 +369,8 @@ namespace AutoServicio.ViewModels
                     var paccountId = PersonAccountSelect.PersonAccountId;
                     var quantity = SelectQuantity;
 
-                    // Quantity is parsed from SelectQuantity, but Total multiplies the unit price
-                    // by the Quantity property.
+                    // Quantity is parsed from SelectQuantity, and Total multiplies the unit price by
+                    // it.
                     var model = new RechargeSalesViewModel
                     {
                         BillingAccountId = mainViewModel.MenuTop.BillingAccountSelect.BillingAccountId,
@@ -384,7 +384,7 @@ namespace AutoServicio.ViewModels
                         Userid = Token.UserId,
                         Username = Token.UserName,
                         SalesitemDesc = this.availableRechargesToBuySelect.ShortName + "," + this.AvailableRechargesToBuySelect.Description + " " + this.AvailableRechargesToBuySelect.SITotalWTax.ToString("n"),
-                        Total = (double)(this.availableRechargesToBuySelect.SITotalWTax * int.Parse(this.Quantity)),
+                        Total = (double)(this.availableRechargesToBuySelect.SITotalWTax * int.Parse(quantity)),
                         Origin = "Mobile"
                     };
 
@@ -418,6 +418,7 @@ namespace AutoServicio.ViewModels
 
                         }
 
+                        await PopupNavigation.Instance.PopAsync(true);
                         mainViewModel.Customer = new CustomerViewModel();
                         App.Master.Detail = new NavigationPage(new CustomerPage());
                         this.IsEnableButton = true;
@@ -441,7 +442,9 @@ namespace AutoServicio.ViewModels
             }
             catch (Exception ex)
             {
-
+                await PopupNavigation.PopAllAsync(true);
+                IsEnableButton = true;
+                await Application.Current.MainPage.DisplayAlert("Información", ex.Message, "Aceptar");
             }
         }
 
@@ -491,8 +494,14 @@ namespace AutoServicio.ViewModels
                 var subscriptions = res.Result as List<SuscriptionViewModel>;
 
 
-                // Built from the list cast out of Result; when the call fails, that list is null
-                // and the constructor throws, so the popup stays open.
+                // Built from the list cast out of Result; when the call fails, that list is null, so
+                // the popup is closed and the failure shown.
+                if (subscriptions == null)
+                {
+                    await PopupNavigation.Instance.PopAsync(true);
+                    await Application.Current.MainPage.DisplayAlert("Información", res.Message, "Aceptar");
+                    return;
+                }
                 Suscriptions = new ObservableCollection<SuscriptionViewModel>(subscriptions);
                 await PopupNavigation.Instance.PopAsync(true);
             }

@@ -63,8 +63,8 @@ namespace AutoServicio.Views
                 HorizontalTextAlignment = TextAlignment.Center,
                 VerticalTextAlignment = TextAlignment.Center
             };
-            Grid.SetRowSpan(customerIcon, 2);
             customerGrid.Children.Add(customerIcon, 0, 0);
+            Grid.SetRowSpan(customerIcon, 2);
 
             var customerHeader = new Grid { Padding = new Thickness(0, 0, 10, 0) };
             customerHeader.Children.Add(new Label

@@ -57,7 +57,8 @@ namespace AutoServicio.Views
         {
             App.Master.IsPresented = false;
 
-            // Names with no case here leave the open screen unchanged.
+            // Names with no case here leave the open screen unchanged; a pushed page is replaced by
+            // a new one.
             switch (pagename)
             {
                 case "CustomerPage":
@@ -71,18 +72,22 @@ namespace AutoServicio.Views
                     break;
                 case "PayBillPage":
                     MainViewModel.GetInstance().PayBill = new PayBillViewModel();
+                    await App.Master.Detail.Navigation.PopAsync(false);
                     await App.Master.Detail.Navigation.PushAsync(new PayBillPage());
                     break;
-                case "CreditCardNew":
+                case "CreditCardNewPage":
                     MainViewModel.GetInstance().CreditCardNews = new CreditCardNewViewModel();
+                    await App.Master.Detail.Navigation.PopAsync(false);
                     await App.Master.Detail.Navigation.PushAsync(new CreditCardNewPage());
                     break;
                 case "RechargePage":
                     MainViewModel.GetInstance().Recharge = new RechargePageViewModel();
+                    await App.Master.Detail.Navigation.PopAsync(false);
                     await App.Master.Detail.Navigation.PushAsync(new RechargePage());
                     break;
                 case "DataUsagePage":
                     MainViewModel.GetInstance().DataUsage = new DataUsageViewModel();
+                    await App.Master.Detail.Navigation.PopAsync(false);
                     await App.Master.Detail.Navigation.PushAsync(new DataUsagePage());
                     break;
                 case "InvoiceTabbedPage":
@@ -93,6 +98,7 @@ namespace AutoServicio.Views
                     var invoicesBalances = instanceInvoice.MenuTop.BillingAccountSelect.Bills;
                     instanceInvoice.Invoice = new InvoiceViewModel(invoicesBalances);
                     instanceInvoice.Balance = new BalanceViewModel();
+                    await App.Master.Detail.Navigation.PopAsync(false);
                     await App.Master.Detail.Navigation.PushAsync(new InvoiceTabbedPage());
                     break;
                 case "BalanceTabbedPage":
@@ -101,6 +107,7 @@ namespace AutoServicio.Views
                     var invoicesBalance = instanceBalance.MenuTop.BillingAccountSelect.Bills;
                     instanceBalance.Invoice = new InvoiceViewModel(invoicesBalance);
                     instanceBalance.Balance = new BalanceViewModel();
+                    await App.Master.Detail.Navigation.PopAsync(false);
                     await App.Master.Detail.Navigation.PushAsync(new BalanceTabbedPage());
                     break;
             }

@@ -21,6 +21,9 @@ namespace AutoServicio.Views
             // 1234.5 shows as "1,234.50" after the trimmed symbol.
             lblBalancetotal.Text = billingAccount.SymbolicRepresentation.Trim() + billingAccount.Balance.ToString("n");
             lblOverdue.Text = billingAccount.SymbolicRepresentation.Trim() + billingAccount.Overdue.ToString("n");
+            // An amount taken from the balance or the overdue is taken again from the new account.
+            if (switchBalance.IsToggled || switchOverdue.IsToggled)
+                HandleSwitchToggledByUser(sender, null);
         }
 
         /// <summary>

@@ -163,8 +163,8 @@ namespace AutoServicio.Views
 
             var emailCaption = new Label { FontSize = 12, TextColor = Color.White, Text = "Correo electrónico" };
             AutomationProperties.SetName(emailCaption, "Etiqueta correo electrónico");
-            Grid.SetColumnSpan(emailCaption, 2);
             grid.Children.Add(emailCaption, 1, 1);
+            Grid.SetColumnSpan(emailCaption, 2);
 
             emailValidator = new EmailValidationBehavior();
             var emailEntry = new Entry { FontSize = 16, TextColor = entryAccentColor };

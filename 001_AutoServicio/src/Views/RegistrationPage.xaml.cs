@@ -40,7 +40,7 @@ namespace AutoServicio.Views
                     CrmValidate(doctypeId, txtDocumentNumber.Text);
                 }
                 
-                if (doctypevalue.Equals("Passaporte"))
+                if (doctypevalue.Equals("Pasaporte"))
                 {
                     CrmValidate(doctypeId, txtDocumentNumber.Text);
                 }
@@ -76,13 +76,13 @@ namespace AutoServicio.Views
                 Response response = await apiService.Get<CustomerInfoViewModel>(instance.Configuration.UrlBase, "api/customer-validate", "?documentNumber=" + documentnumber + "&&documentType=" + documenttype);
                 CustomerInfoViewModel dataResult = (CustomerInfoViewModel)response.Result;
 
-                if (checkConnect.IsSuccess)
+                if (response.IsSuccess)
                 {
-                    // A null result is read as an unknown customer, and the warning text names
-                    // only the ID card.
+                    // A null result is read as an unknown customer; the warning names the ID card,
+                    // or the document for the other types.
                     if (dataResult == null)
                     {
-                        string mensajeCedula = "Estimado Cliente, la cédula ingresada no está registrada en nuestro sistema de Clientes. Favor intentar nuevamente o contactarnos al 809-555-0100.";
+                        string mensajeCedula = "Estimado Cliente, " + (documenttype == "1" ? "la cédula ingresada no está registrada" : "el documento ingresado no está registrado") + " en nuestro sistema de Clientes. Favor intentar nuevamente o contactarnos al 809-555-0100.";
                         await Application.Current.MainPage.DisplayAlert("Información", mensajeCedula, "Aceptar");
                     }
                 }
@@ -92,6 +92,11 @@ namespace AutoServicio.Views
                     foreach (var item in response.Errors)
                     {
                         errors.Append(item + "\n");
+                    }
+                    // A failure with no errors listed is shown by its message.
+                    if (errors.Length == 0)
+                    {
+                        errors.Append(response.Message);
                     }
 
                     if (errors.Length > 0)

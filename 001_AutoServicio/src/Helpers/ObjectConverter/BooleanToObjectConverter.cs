@@ -19,7 +19,7 @@ namespace AutoServicio.Helpers.ObjectConverter
             }
             else
             {
-                return ((string)value).Equals("True") ? TrueObject : FalseObject;
+                return value.ToString().Equals("True") ? TrueObject : FalseObject;
             }
         }
 
