@@ -129,13 +129,13 @@ namespace AutoServicio.Helpers
                 //do action three times
                 for (int i = 0; i < 3; i++)
                 {
-                    Response listsubcriptionsapi = await apiService.GetList<BillingAccountModel>
+                    Response listbillingaccountsapi = await apiService.GetList<BillingAccountModel>
                     (maininstance.Configuration.UrlBase,
                     "api/billingaccount-getlistbillingaccounts",
                     $"?customerid={customerid}&&personid={personid}",
                     token.AccessToken);
 
-                    getlisBillingAccounts = listsubcriptionsapi.Result as List<BillingAccountModel>;
+                    getlisBillingAccounts = listbillingaccountsapi.Result as List<BillingAccountModel>;
                     if (getlisBillingAccounts != null)
                         break;
                 }

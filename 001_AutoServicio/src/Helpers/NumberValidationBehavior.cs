@@ -21,7 +21,7 @@ namespace AutoServicio.Helpers
 
         private void OnEntryTextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(e.NewTextValue) && !decimal.TryParse(e.NewTextValue, out decimal number))
+            if (!string.IsNullOrEmpty(e.NewTextValue) && !decimal.TryParse(e.NewTextValue, out _))
             {
                 ((Entry)sender).Text = e.OldTextValue;
             }

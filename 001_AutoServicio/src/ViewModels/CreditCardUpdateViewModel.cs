@@ -205,14 +205,14 @@ namespace AutoServicio.ViewModels
             var answersendcode = await Application.Current.MainPage.DisplayAlert("Información", "Estimado cliente, por favor de confirmar el envío del código de validación", "Confirmar", "Cancelar");
             if(answersendcode == true)
             {
-                var personaccountcancel = new PersonAccntSendConfirmationViewModel
+                var personaccountsendconfirmation = new PersonAccntSendConfirmationViewModel
                 {
                     PersonAccountId = this._personAccount.PersonAccountId,
                 };
 
                 await PopupNavigation.Instance.PushAsync(new Views.LoadingPopup(), true);
 
-                var response = await apiService.Post<PersonAccntSendConfirmationViewModel>(configurationApp.UrlBase, "api/customer-SendConfirmation", "", "Bearer", "", personaccountcancel);
+                var response = await apiService.Post<PersonAccntSendConfirmationViewModel>(configurationApp.UrlBase, "api/customer-SendConfirmation", "", "Bearer", "", personaccountsendconfirmation);
 
                 var answer = response.Result as Models.Result.Resultviewmodel;
 

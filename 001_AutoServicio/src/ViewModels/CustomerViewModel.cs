@@ -477,32 +477,32 @@ namespace AutoServicio.ViewModels
                                     
                                                                           token.AccessToken);
 
-                var subscription = response.Result as List<SuscriptionViewModel>;
+                var subscriptions = response.Result as List<SuscriptionViewModel>;
 
                 // The usage block stays hidden unless a provisioned data use with positive
                 // consumption is found.
                 this.ShowConsume = false;
 
-                if (subscription.Count > 0)
+                if (subscriptions.Count > 0)
                 {
-                    this.Subscriptionid = subscription.FirstOrDefault()?.SubscriptionId.ToString();
+                    this.Subscriptionid = subscriptions.FirstOrDefault()?.SubscriptionId.ToString();
 
                 // Consumo en lazo
-                var subscriptionList = await MyViewModel.CustomerData.LoadConsumebySubscriptionId(Int32.Parse(this.Subscriptionid));
+                var dataUse = await MyViewModel.CustomerData.LoadConsumebySubscriptionId(Int32.Parse(this.Subscriptionid));
 
-                    if (subscriptionList != null && subscriptionList.DataUseActive.Any(a => a.IsProvisioned))
+                    if (dataUse != null && dataUse.DataUseActive.Any(a => a.IsProvisioned))
                     {
                        
                         this.ShowConsume = true;
 
                         // Every field shown here is taken from the first provisioned data use.
-                        this.RechargeAply = subscriptionList.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().PlanVolumenString;
+                        this.RechargeAply = dataUse.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().PlanVolumenString;
 
-                        this.Consumed = subscriptionList.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().ConsumedTotalString;
+                        this.Consumed = dataUse.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().ConsumedTotalString;
 
-                        var plan = subscriptionList.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().PlanAvilableTotal;
+                        var plan = dataUse.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().PlanAvilableTotal;
 
-                        var consumed = subscriptionList.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().ConsumedTotal;
+                        var consumed = dataUse.DataUseActive.Where(a => a.IsProvisioned).FirstOrDefault().ConsumedTotal;
 
 
                         // Zero or negative consumption hides the usage block and skips the
@@ -535,7 +535,7 @@ namespace AutoServicio.ViewModels
                         // Entries whose expiration year is 20 or more years ahead are skipped. If
                         // all are skipped, IsPostPaid and ExpirationDay keep their previous
                         // values.
-                        var subscriptionDate = subscriptionList.DataUseActive.Where(a => (a.ExpirationDate.Year - DateTime.Now.Year) < 20).FirstOrDefault();
+                        var subscriptionDate = dataUse.DataUseActive.Where(a => (a.ExpirationDate.Year - DateTime.Now.Year) < 20).FirstOrDefault();
 
                         if (subscriptionDate != null)
                         {
@@ -633,29 +633,29 @@ namespace AutoServicio.ViewModels
             // The account selected in the top menu, as in BillingAccountWithBills; otherwise the
             // first account that has bills. With neither, no days are left.
             var MyViewModel = MainViewModel.GetInstance();
-            var BillingAccounts = MyViewModel.MenuTop.BillingAccountSelect ?? MyViewModel.BillingAccountsWithBill.FirstOrDefault();
+            var billingAccount = MyViewModel.MenuTop.BillingAccountSelect ?? MyViewModel.BillingAccountsWithBill.FirstOrDefault();
 
-            float getDays;
+            float days;
 
-            if (BillingAccounts?.Bills.FirstOrDefault() != null)
+            if (billingAccount?.Bills.FirstOrDefault() != null)
             {
-                var payLimitDay = BillingAccounts.PayLimitDay.Value;
+                var payLimitDay = billingAccount.PayLimitDay.Value;
 
                 var dtnow = DateTime.Today;
 
                 // This counts whole days from today to the pay-limit day of the current month, the
                 // day PayLimitDate shows. A day already past gives a negative number, shown as "0".
-                getDays = (float)(BillingAccountModel.PayLimitDate(payLimitDay, dtnow) - dtnow).TotalDays;
+                days = (float)(BillingAccountModel.PayLimitDate(payLimitDay, dtnow) - dtnow).TotalDays;
 
             }
             else
             {
-                getDays = 0;
+                days = 0;
             }
 
             // PayLimitDays has no change notification and is set only here, so bindings read the
             // value computed at construction.
-            PayLimitDays = getDays < 0 ? "0" : getDays.ToString();
+            PayLimitDays = days < 0 ? "0" : days.ToString();
         }
         private async void Downloader_OnFileDownloaded(object sender, DownloadEventArgs e)
         {

@@ -126,7 +126,7 @@ namespace AutoServicio.ViewModels
             }
             #endregion
             #region GetTOKEN
-            TokenResponse token = new TokenResponse();
+            TokenResponse token;
 
             if (string.IsNullOrEmpty(Settings.Token))
             {
@@ -164,12 +164,12 @@ namespace AutoServicio.ViewModels
             #endregion
             #region Decode JWT
             maininstance.Token = token;
-            string serializer= string.Empty;
+            string payload;
             try
             {
                  // The app only reads the claims; the portal checks the signature on every call,
                  // so its signing key is not kept here.
-                 serializer = JsonWebToken.Decode(token.AccessToken, string.Empty, false);
+                 payload = JsonWebToken.Decode(token.AccessToken, string.Empty, false);
             }
             catch (SignatureVerificationException)
             {
@@ -178,7 +178,7 @@ namespace AutoServicio.ViewModels
                 return;
             }
 
-            var tokenAccess = JsonConvert.DeserializeObject<TokenResponse>(serializer);
+            var tokenAccess = JsonConvert.DeserializeObject<TokenResponse>(payload);
             maininstance.Token.CustomerId = tokenAccess.CustomerId;
             maininstance.Token.PersonId = tokenAccess.PersonId;
             maininstance.Token.UserId = tokenAccess.UserId;
@@ -187,8 +187,8 @@ namespace AutoServicio.ViewModels
             maininstance.Token.CustomerName = tokenAccess.CustomerName;
             maininstance.Token.Phone = tokenAccess.Phone;
             maininstance.Token.ExpireSecond = tokenAccess.ExpireSecond;
-            long Seconds = (long)TimeSpan.FromSeconds(maininstance.Token.ExpireSecond).Ticks;
-            maininstance.Token.Expires = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(Seconds).ToLocalTime();
+            long ticks = TimeSpan.FromSeconds(maininstance.Token.ExpireSecond).Ticks;
+            maininstance.Token.Expires = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddTicks(ticks).ToLocalTime();
             #endregion
             #region ConfirmedEmail
             if (!maininstance.Token.EmailConfirmed)
@@ -310,7 +310,6 @@ namespace AutoServicio.ViewModels
 
             MainViewModel maininstance = MainViewModel.GetInstance();
             var configuracion = maininstance.Configuration;
-            var token = maininstance.Token;
 
             var model = new ForgotPasswordViewModel()
             {

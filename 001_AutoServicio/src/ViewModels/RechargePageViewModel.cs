@@ -364,9 +364,6 @@ namespace AutoServicio.ViewModels
                 var response = await Application.Current.MainPage.DisplayAlert("Confirmación", "Por favor confirmar", "confirmar", "Cancelar");
                 if (response)
                 {
-                    var subscriptionid = SubscriptionNumberSelect.SubscriptionId;
-                    var salesItemId = AvailableRechargesToBuySelect.SalesItemId;
-                    var paccountId = PersonAccountSelect.PersonAccountId;
                     var quantity = SelectQuantity;
 
                     // Quantity is parsed from SelectQuantity, and Total multiplies the unit price by

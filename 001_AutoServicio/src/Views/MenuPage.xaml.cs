@@ -26,7 +26,7 @@ namespace AutoServicio.Views
         {
             // Reads the account id from the display text: "123-Hogar" splits on '-' and gives 123,
             // so that text must start with the numeric id.
-            string[] ba = PickerListBillingAccount.Items[PickerListBillingAccount.SelectedIndex].ToString().Split(new[] { '-' });
+            string[] ba = PickerListBillingAccount.Items[PickerListBillingAccount.SelectedIndex].Split(new[] { '-' });
             var instance = MainViewModel.GetInstance();
             // Set before the reload, because the new view models and the bill fetch read this id.
             instance.MenuTop.BillingAccountSelect.BillingAccountId = int.Parse(ba[0]);

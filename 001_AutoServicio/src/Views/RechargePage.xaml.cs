@@ -26,10 +26,10 @@ namespace AutoServicio.Views
             // '-'.
             var Subcriptionselect = PickerListsubscripcion.Items[PickerListsubscripcion.SelectedIndex];
             await PopupNavigation.Instance.PushAsync(new LoadingPopup());
-            var Check = await main.CustomerData.AvailableRechargesToBuyList(Convert.ToInt32(Subcriptionselect.Split('-')[0]));
+            var recharges = await main.CustomerData.AvailableRechargesToBuyList(Convert.ToInt32(Subcriptionselect.Split('-')[0]));
 
             // Assigning ItemsSource here replaces the XAML binding to AvailableRechargesToBuys.
-            AvailableRecharges.ItemsSource = Check;
+            AvailableRecharges.ItemsSource = recharges;
             await PopupNavigation.Instance.PopAsync();
         }
 

@@ -48,7 +48,7 @@ namespace AutoServicio.Views
             errorImageStyle.Setters.Add(new Setter
             {
                 Property = Image.SourceProperty,
-                Value = ((IMarkupExtension)new ImageResourceExtension { Source = "AutoServicio.Images.error.png" }).ProvideValue(null)
+                Value = new ImageResourceExtension { Source = "AutoServicio.Images.error.png" }.ProvideValue(null)
             });
 
             var successImageStyle = new Style(typeof(Image));
@@ -56,7 +56,7 @@ namespace AutoServicio.Views
             successImageStyle.Setters.Add(new Setter
             {
                 Property = Image.SourceProperty,
-                Value = ((IMarkupExtension)new ImageResourceExtension { Source = "AutoServicio.Images.success.png" }).ProvideValue(null)
+                Value = new ImageResourceExtension { Source = "AutoServicio.Images.success.png" }.ProvideValue(null)
             });
 
             var boolToStyleImage = new BooleanToObjectConverter<Style>

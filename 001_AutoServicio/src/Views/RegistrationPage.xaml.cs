@@ -82,8 +82,8 @@ namespace AutoServicio.Views
                     // or the document for the other types.
                     if (dataResult == null)
                     {
-                        string mensajeCedula = "Estimado Cliente, " + (documenttype == "1" ? "la cédula ingresada no está registrada" : "el documento ingresado no está registrado") + " en nuestro sistema de Clientes. Favor intentar nuevamente o contactarnos al 809-555-0100.";
-                        await Application.Current.MainPage.DisplayAlert("Información", mensajeCedula, "Aceptar");
+                        string mensajeDocumento = "Estimado Cliente, " + (documenttype == "1" ? "la cédula ingresada no está registrada" : "el documento ingresado no está registrado") + " en nuestro sistema de Clientes. Favor intentar nuevamente o contactarnos al 809-555-0100.";
+                        await Application.Current.MainPage.DisplayAlert("Información", mensajeDocumento, "Aceptar");
                     }
                 }
                 else

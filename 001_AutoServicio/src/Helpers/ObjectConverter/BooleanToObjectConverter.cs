@@ -25,8 +25,7 @@ namespace AutoServicio.Helpers.ObjectConverter
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            T valur = (T)value;
-            return valur.Equals(TrueObject);
+            return ((T)value).Equals(TrueObject);
         }
 
     }

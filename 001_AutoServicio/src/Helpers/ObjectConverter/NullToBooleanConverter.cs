@@ -9,8 +9,7 @@ namespace AutoServicio.Helpers.ObjectConverter
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var v2 = value != null;
-            return v2;
+            return value != null;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) { throw new NotSupportedException(); }
